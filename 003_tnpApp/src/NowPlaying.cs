@@ -200,6 +200,25 @@ namespace tnpApp
 			return true;
 		}
 		
+		public void connectITunes()
+		{
+			iTunes = new iTunesLib.iTunesAppClass();
+			
+			onPlay = new iTunesLib._IiTunesEvents_OnPlayerPlayEventEventHandler(iTunes_OnPlayerPlayEvent);
+			onStop = new iTunesLib._IiTunesEvents_OnPlayerStopEventEventHandler(iTunes_OnPlayerStopEvent);
+			onQuit = new iTunesLib._IiTunesEvents_OnQuittingEventEventHandler(iTunes_OnQuittingEvent);
+			onAboutToQuit = new iTunesLib._IiTunesEvents_OnAboutToPromptUserToQuitEventEventHandler(iTunes_OnAboutToQuitEvent);
+			onCOMEnabled = new iTunesLib._IiTunesEvents_OnCOMCallsEnabledEventEventHandler(iTunes_COMEnabledEvent);
+			onCOMDisabled = new iTunesLib._IiTunesEvents_OnCOMCallsDisabledEventEventHandler(iTunes_COMDisabledEvent);
+			
+			iTunes.OnPlayerPlayEvent+=onPlay;
+			iTunes.OnPlayerStopEvent+=onStop;
+			iTunes.OnQuittingEvent+=onQuit;
+			iTunes.OnAboutToPromptUserToQuitEvent+=onAboutToQuit;
+			iTunes.OnCOMCallsEnabledEvent+=onCOMEnabled;
+			iTunes.OnCOMCallsDisabledEvent+=onCOMDisabled;
+		}
+		
 		public void disconnectITunes()
 		{
 			if( iTunes != null )
