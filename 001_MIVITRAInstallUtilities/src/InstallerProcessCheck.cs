@@ -6,6 +6,7 @@ using System.Collections;
 
 namespace MIVITRA.InstallUtilities
 {
+    [System.ComponentModel.RunInstaller(true)]
     public class InstallerProcessCheck : Installer
     {
         public InstallerProcessCheck() : base()

@@ -21,7 +21,7 @@
 #define MAX_HOTKEYS 64
 #define WM_HOTKEY 0x0312
 
-typedef struct { int used; intptr_t hwnd; int id; unsigned vk, mods, xmods; KeyCode code; } HotKey;
+typedef struct { int used; intptr_t hwnd; int id; unsigned vk, mods, xmods; KeyCode code; MonoDomain *domain; } HotKey;
 
 static HotKey hotkeys[MAX_HOTKEYS];
 static Display *dpy;
@@ -68,15 +68,16 @@ int SetWindowPos(intptr_t hwnd, int insertAfter, int x, int y, int cx, int cy, u
 	return 1;
 }
 
-typedef struct { intptr_t hwnd, wparam, lparam; } Post;
+typedef struct { intptr_t hwnd, wparam, lparam; MonoDomain *domain; } Post;
 
-/* A short-lived attached thread for each message, so that no thread of ours holds Mono at exit. */
+/* A short-lived attached thread for each message, so that no thread of ours holds Mono at exit.
+ * It enters the application domain that registered the hot key, where that window lives. */
 static void *post_hotkey(void *data)
 {
 	Post *post = data;
 	int msg = WM_HOTKEY;
 	void *args[4] = { &post->hwnd, &msg, &post->wparam, &post->lparam };
-	MonoThread *thread = mono_thread_attach(mono_get_root_domain());
+	MonoThread *thread = mono_thread_attach(post->domain);
 	MonoClass *xplat = forms_class("XplatUI");
 	if (xplat)
 		mono_runtime_invoke(mono_class_get_method_from_name(xplat, "PostMessage", 4), NULL, args, NULL);
@@ -104,6 +105,7 @@ static void *read_keys(void *unused)
 					post->hwnd = k->hwnd;
 					post->wparam = k->id;
 					post->lparam = k->mods | (k->vk << 16);
+					post->domain = k->domain;
 					pthread_create(&t, NULL, post_hotkey, post);
 					pthread_detach(t);
 				}
@@ -191,7 +193,7 @@ int RegisterHotKey(intptr_t hwnd, int id, unsigned mods, unsigned vk)
 	}
 	if (code != 0 && slot >= 0) {
 		if (grab(code, xmods, 1)) {
-			hotkeys[slot] = (HotKey){ 1, hwnd, id, vk, mods, xmods, code };
+			hotkeys[slot] = (HotKey){ 1, hwnd, id, vk, mods, xmods, code, mono_domain_get() };
 			result = 1;
 		} else {
 			grab(code, xmods, 0);

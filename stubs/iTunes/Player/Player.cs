@@ -81,7 +81,7 @@ namespace iTunesStandIn
 					sinks[name].RemoveAll(s => ReferenceEquals(s.Target, d.Target) && s.Method == d.Method);
 		}
 
-		// Queues the event; a sink that cannot be reached any more is dropped.
+		// Queues the event for the dispatcher thread.
 		private void Fire(string name, params object[] args)
 		{
 			events.Add(() => {
@@ -93,10 +93,13 @@ namespace iTunesStandIn
 				{
 					try {
 						d.DynamicInvoke(args);
-					} catch (Exception) {
-						Console.WriteLine("sink dropped");
-						lock (sinks)
-							sinks[name].Remove(d);
+					} catch (System.Reflection.TargetInvocationException e) {
+						// A handler's own error goes no further, as with COM events; a sink that
+						// cannot be reached any more is dropped.
+						Console.WriteLine("sink raised {0}", e.InnerException.GetType().Name);
+						if (e.InnerException is RemotingException || e.InnerException is System.Net.Sockets.SocketException)
+							lock (sinks)
+								sinks[name].Remove(d);
 					}
 				}
 			});
