@@ -12,7 +12,7 @@ namespace Tests
 	{
 		private class Popup : AniTransForm
 		{
-			public bool Shown { get { return CurrentDisplayState == DisplayState.Shown; } }
+			public new bool Shown { get { return CurrentDisplayState == DisplayState.Shown; } }
 			public bool Hidden { get { return CurrentDisplayState == DisplayState.Hidden; } }
 			public new bool MouseInWindow { set { base.MouseInWindow = value; } }
 			public int Ticks { get { return StaticTicks; } }

@@ -18,8 +18,10 @@ namespace Tests
 			info.RedirectStandardOutput = true;
 			info.WorkingDirectory = dir;
 			Process p = Process.Start(info);
+			// A running NotifyTunes or iTunes would bring up the prompt instead.
+			if (!p.WaitForExit(30000))
+				p.Kill();
 			string output = p.StandardOutput.ReadToEnd();
-			Assert.True(p.WaitForExit(30000));
 			Assert.Equal(0, p.ExitCode);
 			Assert.Contains("OnAfterInstall", output);
 			Assert.Contains("OnCommitted", output);
