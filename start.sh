@@ -8,7 +8,7 @@ bin="$root/003_tnpApp/bin/Debug/net48"
 [ -f "$bin/NotifyTunes.exe" ] || dotnet build "$root/NotifyTunes.slnx" >/dev/null || exit 1
 started=()
 if [ -z "$DISPLAY" ]; then
-	export DISPLAY=:${XVFB_DISPLAY:-57}
+	export DISPLAY=${XVFB_DISPLAY:-:57}
 	Xvfb "$DISPLAY" -screen 0 1024x768x24 -nolisten tcp >/dev/null 2>&1 &
 	started+=($!)
 	sleep 1
@@ -26,5 +26,8 @@ export http_proxy="http://127.0.0.1:$port"
 [ -x "$bin/NotifyTunes" ] || cp /usr/bin/mono-sgen "$bin/NotifyTunes"
 "$bin/NotifyTunes" "$bin/NotifyTunes.exe"
 status=$?
-[ ${#started[@]} -gt 0 ] && kill "${started[@]}" 2>/dev/null
+# The stand-ins first, the X server it started last.
+for (( i=${#started[@]}-1; i>=0; i-- )); do
+	kill "${started[i]}" 2>/dev/null && sleep 0.3
+done
 exit $status
