@@ -40,21 +40,28 @@ namespace Tests
 		public static T Run<T>(Func<T> f) { return (T)host.Invoke(f); }
 		public static void Run(Action a) { host.Invoke(a); }
 
+		/// <summary>On the UI thread: runs whileOpen once, inside the modal loop of the next visible T.</summary>
+		public static System.Windows.Forms.Timer WhenOpen<T>(Action<T> whileOpen) where T : Form
+		{
+			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
+			timer.Interval = 100;
+			timer.Tick += (s, e) => {
+				foreach (Form f in Application.OpenForms)
+					if (f is T && f.Visible) {
+						timer.Stop();
+						whileOpen((T)f);
+						return;
+					}
+			};
+			timer.Start();
+			return timer;
+		}
+
 		/// <summary>Runs open (which shows a modal dialog) and, inside the dialog, whileOpen.</summary>
 		public static void WithDialog<T>(Action open, Action<T> whileOpen) where T : Form
 		{
 			Run(() => {
-				System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-				timer.Interval = 100;
-				timer.Tick += (s, e) => {
-					foreach (Form f in Application.OpenForms)
-						if (f is T && f.Visible) {
-							timer.Stop();
-							whileOpen((T)f);
-							return;
-						}
-				};
-				timer.Start();
+				System.Windows.Forms.Timer timer = WhenOpen(whileOpen);
 				open();
 				timer.Dispose();
 			});

@@ -168,19 +168,11 @@ namespace Tests
 				Priv.Get<TabControl>(dlg, "tabControl1").SelectedIndex = 1;
 				ListBox list = Priv.Get<ListBox>(dlg, "shortcutList");
 				list.SelectedItem = Priv.Get<SystemHotKey>(f.Window, "nextHK");
-				System.Windows.Forms.Timer edit = new System.Windows.Forms.Timer();
-				edit.Interval = 100;
-				edit.Tick += (s, e) => {
-					foreach (Form open in Application.OpenForms)
-						if (open is HotKeyDialog && open.Visible) {
-							edit.Stop();
-							((HotKeyDialog)open).AltMod = false;
-							((HotKeyDialog)open).SelectedKey = Keys.N;
-							Priv.Get<Button>(open, "okBtn").PerformClick();
-							return;
-						}
-				};
-				edit.Start();
+				Ui.WhenOpen<HotKeyDialog>(hk => {
+					hk.AltMod = false;
+					hk.SelectedKey = Keys.N;
+					Priv.Get<Button>(hk, "okBtn").PerformClick();
+				});
 				Priv.Get<Button>(dlg, "editShortcutBtn").PerformClick();
 				Priv.Get<Button>(dlg, "button1").PerformClick();
 			});
