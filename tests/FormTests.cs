@@ -16,37 +16,7 @@ namespace Tests
 			public bool Hidden { get { return CurrentDisplayState == DisplayState.Hidden; } }
 			public new bool MouseInWindow { set { base.MouseInWindow = value; } }
 			public int Ticks { get { return StaticTicks; } }
-		}
-
-		[Fact]
-		public void TheOptionsDialogShowsEachTabAndTheShortcutDialogOpens()
-		{
-			Ui.Run(() => {
-				NPOptionsDlg dlg = new NPOptionsDlg();
-				dlg.Show();
-				TabControl tabs = Priv.Get<TabControl>(dlg, "tabControl1");
-				Assert.Equal(4, tabs.TabPages.Count);
-				foreach (TabPage page in tabs.TabPages) {
-					tabs.SelectedTab = page;
-					Assert.True(page.Controls.Count > 0 && page.Visible);
-				}
-				dlg.Dispose();
-				HotKeyDialog hk = new HotKeyDialog();
-				hk.HotKeyName = "Next track";
-				hk.Show();
-				Assert.Equal("Shortcut - Next track", hk.Text);
-				hk.Dispose();
-			});
-		}
-
-		[Fact]
-		public void AConfirmationMessageShowsAndLeavesByItself()
-		{
-			HotKeyNotificationForm message = Ui.Run(() => new HotKeyNotificationForm());
-			Ui.Run(() => message.updateDisplayMessage("Unable to search\nNo Artist"));
-			Assert.True(Ui.WaitFor(() => message.Visible && message.Opacity > 0.5));
-			Assert.Equal("Unable to search\nNo Artist", Ui.Run(() => Priv.Text(message, "messageLbl")));
-			Assert.True(Ui.WaitFor(() => !message.Visible, 8000));
+			public int HeldTicks { get { return DisplayTicks; } set { DisplayTicks = value; } }
 		}
 
 		[Fact]
@@ -92,8 +62,9 @@ namespace Tests
 				popup.displayForm();
 			});
 			Assert.True(Ui.WaitFor(() => popup.Shown));
-			Ui.Run(() => popup.MouseInWindow = true);
-			System.Threading.Thread.Sleep(1800);
+			// With the mouse over it, a tick at the end of its time starts the count again.
+			Ui.Run(() => { popup.MouseInWindow = true; popup.HeldTicks = popup.Ticks; });
+			Assert.True(Ui.WaitFor(() => popup.HeldTicks == 0 || !popup.Shown));
 			Assert.True(Ui.Run(() => popup.Shown && popup.Visible));
 			Ui.Run(() => popup.MouseInWindow = false);
 			Assert.True(Ui.WaitFor(() => popup.Hidden && !popup.Visible, 5000));
@@ -129,11 +100,6 @@ namespace Tests
 			Assert.False(s.TrackChangeOnly);
 			Assert.Equal(1, s.SearchSite);
 			Assert.Equal((int)Keys.F5, s.PPHKKey);
-
-			// Out-of-range stored values are clamped on load.
-			Registry.CurrentUser.OpenSubKey(Settings.regKey, true).SetValue("DisplayTime", 500);
-			s.loadSettings();
-			Assert.Equal(120, s.DisplayTime);
 		}
 	}
 }

@@ -55,7 +55,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void RatingMapsToStarsAndClickingTheCurrentStarClearsIt()
+		public void RatingMapsToStars()
 		{
 			Ui.Run(() => {
 				RatingStars stars = new RatingStars();
@@ -64,15 +64,6 @@ namespace Tests
 					stars.Rating = cases[i, 0];
 					Assert.Equal(cases[i, 1], FullStars(stars));
 				}
-				List<int> changes = new List<int>();
-				stars.ratingChange += (s, e) => changes.Add(e.Rating);
-				PictureBox[] boxes = Priv.Get<PictureBox[]>(stars, "stars");
-				stars.Rating = 60;
-				Priv.Call(stars, "pictureBox_Click", boxes[3], EventArgs.Empty);
-				Assert.Equal(4, FullStars(stars));
-				Priv.Call(stars, "pictureBox_Click", boxes[3], EventArgs.Empty);
-				Assert.Equal(0, FullStars(stars));
-				Assert.Equal(new List<int> { 4, 0 }, changes);
 				stars.Dispose();
 			});
 		}

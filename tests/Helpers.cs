@@ -83,15 +83,18 @@ namespace Tests
 	{
 		private const BindingFlags All = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.FlattenHierarchy;
 
-		public static T Get<T>(object o, string name)
+		private static FieldInfo Field(object o, string name)
 		{
 			for (Type t = o.GetType(); t != null; t = t.BaseType) {
 				FieldInfo f = t.GetField(name, All);
 				if (f != null)
-					return (T)f.GetValue(o);
+					return f;
 			}
 			throw new MissingFieldException(name);
 		}
+
+		public static T Get<T>(object o, string name) { return (T)Field(o, name).GetValue(o); }
+		public static void Set(object o, string name, object value) { Field(o, name).SetValue(o, value); }
 
 		public static object Call(object o, string name, params object[] args)
 		{
@@ -112,6 +115,20 @@ namespace Tests
 	public static class Repo
 	{
 		public static readonly string Root = Find();
+		/// <summary>This run's own empty folder, named by the run settings (see Tests.csproj).</summary>
+		public static readonly string RunFolder = Environment.GetEnvironmentVariable("TEST_RUN_FOLDER");
+
+		static Repo()
+		{
+			AppDomain.CurrentDomain.DomainUnload += (s, e) => { if (Directory.Exists(RunFolder)) Directory.Delete(RunFolder, true); };
+		}
+
+		public static string NewFolder(string name)
+		{
+			string dir = Path.Combine(RunFolder, name);
+			Directory.CreateDirectory(dir);
+			return dir;
+		}
 
 		private static string Find()
 		{
@@ -146,7 +163,10 @@ namespace Tests
 			process = Process.Start(info);
 			process.OutputDataReceived += (s, e) => { if (e.Data != null) lock (lines) lines.Add(e.Data); };
 			process.BeginOutputReadLine();
-			Assert.True(WaitForLine(readyText), "stand-in did not start: " + exe);
+			if (!WaitForLine(readyText)) {
+				process.Kill();
+				Assert.Fail("stand-in did not start: " + exe);
+			}
 		}
 
 		/// <summary>The iTunes stand-in on the sample library, started through an executable named iTunes.</summary>

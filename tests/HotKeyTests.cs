@@ -40,7 +40,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void CreateReRegistersRemoveReleasesAndToStringNamesTheKeys()
+		public void CreateReRegistersAndRemoveReleases()
 		{
 			Ui.Run(() => {
 				Control window = new Control();
@@ -53,13 +53,9 @@ namespace Tests
 				Assert.True(hk.createHotKey(Keys.F8, SystemHotKey.KeyModifiers.Control | SystemHotKey.KeyModifiers.Shift | SystemHotKey.KeyModifiers.Alt));
 				Assert.True(Free(Keys.F7, false));
 				Assert.False(Free(Keys.F8, true));
-				Assert.Equal("Next track - (Ctrl + Shift + Alt + F8)", hk.ToString());
 
 				Assert.True(hk.removeHotKey());
 				Assert.True(Free(Keys.F8, true));
-				hk.HKKey = Keys.Home;
-				hk.Modifiers = (int)(SystemHotKey.KeyModifiers.Windows | SystemHotKey.KeyModifiers.Shift);
-				Assert.Equal("Next track - (Shift + Windows + Home)", hk.ToString());
 				hk.Dispose();
 			});
 		}

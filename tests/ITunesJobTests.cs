@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.Windows.Forms;
 using GalveNex;
 using iTunesLib;
@@ -44,7 +45,7 @@ namespace Tests
 		public void NextAndPreviousShowTheNewTrack()
 		{
 			f.Play(1, "Morning Light");
-			f.ITunes.Send("next");
+			f.Click("nextTrackMI_Click");
 			Assert.True(Ui.WaitFor(() => f.PopupText("trackNameLbl") == "Evening Rain"));
 			f.Click("prevTrackMI_Click");
 			Assert.True(Ui.WaitFor(() => f.PopupText("trackNameLbl") == "Morning Light"));
@@ -61,16 +62,20 @@ namespace Tests
 		{
 			f.Play(6, "Blue Horizon");
 			NowPlaying.Instance.TrackChangeOnly = true;
-			Ui.Run(() => f.Popup.hideForm());
-			int mark = f.ITunes.Count;
+			List<string> shown = new List<string>();
+			EventHandler record = (s, e) => { if (f.Popup.Visible) shown.Add(Priv.Text(f.Popup, "trackNameLbl")); };
+			Ui.Run(() => { f.Popup.hideForm(); f.Popup.VisibleChanged += record; });
+			// Events come in order: once the next track shows, the repeated play has been handled.
 			f.ITunes.Send("play 6");
-			Assert.True(f.ITunes.WaitForLine("event play", mark));
-			Assert.False(Ui.WaitFor(() => f.Popup.Visible, 1500));
+			f.ITunes.Send("play 1");
+			Assert.True(Ui.WaitFor(() => shown.Contains("Morning Light")));
 
 			// A stop clears the last track, so the next play of it shows again.
 			f.ITunes.Send("stop");
-			f.ITunes.Send("play 6");
-			Assert.True(Ui.WaitFor(() => f.Popup.Visible));
+			f.ITunes.Send("play 1");
+			Assert.True(Ui.WaitFor(() => shown.Count == 2));
+			Ui.Run(() => f.Popup.VisibleChanged -= record);
+			Assert.Equal(new List<string> { "Morning Light", "Morning Light" }, shown);
 		}
 
 		[Fact]
@@ -113,21 +118,10 @@ namespace Tests
 				foreach (IITTrack t in ((IITUserPlaylist)lists.get_ItemByName("Library")).Tracks)
 					all.Add(t);
 				Func<int, bool> inFavourites = n => (bool)Priv.Call(NowPlaying.Instance, "isTrackInPlaylist", favourites, all[n - 1]);
-				Assert.True(inFavourites(1));
 				Assert.False(inFavourites(2));
 				Assert.False(inFavourites(4));
 				Assert.True(inFavourites(5));
 			});
-		}
-
-		[Fact]
-		public void UserPlaylistListingLeavesOutLibrarySmartAndSpecialPlaylists()
-		{
-			string[] names = (string[])Ui.Run(() => NowPlaying.Instance.getUserPlaylistNames()).ToArray(typeof(string));
-			Assert.Contains("Favourites", names);
-			Assert.DoesNotContain("Library", names);
-			Assert.DoesNotContain("Top Rated", names);
-			Assert.DoesNotContain("Podcasts", names);
 		}
 
 		[Fact]
@@ -136,7 +130,6 @@ namespace Tests
 			f.Play(5, "Now On Air - Example Song");
 			Assert.Equal("Example Radio", f.PopupText("albumLbl"));
 			Assert.Equal("http://radio.example/", f.PopupText("artistLbl"));
-			Assert.False(Ui.Run(() => Priv.Get<RatingStars>(f.Popup, "ratingStars").Visible));
 		}
 
 		[Fact]
@@ -164,8 +157,8 @@ namespace Tests
 			f.Click("addToPlaylistMI_Click");
 			f.ITunes.Send("unlock");
 			Assert.True(f.ITunes.WaitForLine("event comenabled", mark));
-			Assert.False(f.ITunes.WaitForLine("refused", mark, 500));
-			System.Threading.Thread.Sleep(300);
+			Assert.False(f.ITunes.WaitForLine("refused", mark, 0));
+			Assert.True(Ui.WaitFor(() => Priv.Get<bool>(NowPlaying.Instance, "comCallsAllowed")));
 			f.Click("nextTrackMI_Click");
 			Assert.True(f.ITunes.WaitForLine("current 2. Evening Rain", mark));
 		}

@@ -9,6 +9,7 @@ namespace Tests
 	/// <summary>
 	/// The tray program as Main starts it (the main window and its Load), connected to a running
 	/// iTunes stand-in, with its update check pointed at an update server stand-in with no file.
+	/// Every play shows its popup, whatever ran before, and the artwork file goes to the run's folder.
 	/// </summary>
 	public class ProgramFixture : IDisposable
 	{
@@ -18,15 +19,22 @@ namespace Tests
 
 		public ProgramFixture()
 		{
-			string empty = Path.Combine(Path.GetTempPath(), "notifytunes-no-versions");
-			Directory.CreateDirectory(empty);
-			int port = Repo.FreePort();
-			Updates = StandInProcess.UpdateServer(empty, port);
-			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-			ITunes = StandInProcess.ITunes();
-			Window = Ui.Run(() => new NowPlayingMainWnd());
-			Ui.Run(() => Priv.Call(Window, "Form1_Load", null, null));
-			Assert.True(Ui.WaitFor(() => NowPlaying.Instance.IsConnected));
+			try {
+				int port = Repo.FreePort();
+				Updates = StandInProcess.UpdateServer(Repo.NewFolder("no-versions"), port);
+				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
+				ITunes = StandInProcess.ITunes();
+				Priv.Set(NowPlaying.Instance, "tempImagePath", Path.Combine(Repo.RunFolder, "tmp.img"));
+				Priv.Set(NowPlaying.Instance, "lastPlayedTrack", null);
+				Window = Ui.Run(() => new NowPlayingMainWnd());
+				Ui.Run(() => Priv.Call(Window, "Form1_Load", null, null));
+				Settings.Instance.TrackChangeOnly = false;
+				NowPlaying.Instance.TrackChangeOnly = false;
+				Assert.True(Ui.WaitFor(() => NowPlaying.Instance.IsConnected));
+			} catch {
+				Dispose();
+				throw;
+			}
 		}
 
 		public NotificationPopupWnd Popup
@@ -56,14 +64,16 @@ namespace Tests
 		{
 			Ui.Run(() => {
 				NowPlaying.Instance.disconnectITunes();
-				if (!Window.IsDisposed) {
+				if (Window != null && !Window.IsDisposed) {
 					Popup.hideForm();
 					Window.notifyIcon.Visible = false;
 					Window.Dispose();
 				}
 			});
-			ITunes.Dispose();
-			Updates.Dispose();
+			if (ITunes != null)
+				ITunes.Dispose();
+			if (Updates != null)
+				Updates.Dispose();
 		}
 	}
 }

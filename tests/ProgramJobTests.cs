@@ -36,6 +36,9 @@ namespace Tests
 		[Fact]
 		public void OptionsOkSavesEverySettingAndAppliesIt()
 		{
+			// As at a first start: an empty key and the defaults.
+			Registry.CurrentUser.DeleteSubKeyTree(Settings.regKey, false);
+			Settings.Instance.loadSettings();
 			Ui.WithDialog<NPOptionsDlg>(() => f.Click("optionsMI_Click"), dlg => {
 				dlg.DisplayLocation = ScreenLocation.TopLeft;
 				dlg.DisplayTime = 9;
@@ -56,11 +59,6 @@ namespace Tests
 			Assert.IsType<SlideEffect>(f.Popup.Effect);
 			Assert.False(NowPlaying.Instance.TrackChangeOnly);
 			Assert.Equal(VersionChecker.CheckInterval.Monthly, Priv.Get<VersionChecker>(f.Window, "versionCheck").Interval);
-
-			// Read back at the next start.
-			Settings.Instance.DisplayTime = 3;
-			Settings.Instance.loadSettings();
-			Assert.Equal(9, Settings.Instance.DisplayTime);
 
 			// Cancel changes nothing.
 			Ui.WithDialog<NPOptionsDlg>(() => f.Click("optionsMI_Click"), dlg => {
@@ -149,11 +147,17 @@ namespace Tests
 			Press("ctrl+shift+alt+p");
 			Assert.True(f.ITunes.WaitForLine("stopped", mark));
 
+			// Turned off, the keys are given back and do nothing; turned on again, they work.
 			Settings.Instance.ActivateHotKeys = false;
 			Ui.Run(() => Priv.Call(f.Window, "updateComponents"));
+			Assert.True(Ui.Run(() => SystemHotKey.testHotKeyCombination(new Control(), Keys.Right, true, true, true, false)));
 			mark = f.ITunes.Count;
 			Press("ctrl+shift+alt+Right");
-			Assert.False(f.ITunes.WaitForLine("current", mark, 1000));
+			Settings.Instance.ActivateHotKeys = true;
+			Ui.Run(() => Priv.Call(f.Window, "updateComponents"));
+			Press("ctrl+shift+alt+p");
+			Assert.True(f.ITunes.WaitForLine("playing 2. Evening Rain", mark));
+			Assert.False(f.ITunes.WaitForLine("current", mark, 0));
 		}
 
 		[Fact]

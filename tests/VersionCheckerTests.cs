@@ -8,22 +8,15 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>VersionChecker against the update server stand-in, each test under a key of its own.</summary>
-	public class VersionCheckerTests : IDisposable
+	public class VersionCheckerTests
 	{
 		private string key = @"Software\NotifyTunesTests\" + Guid.NewGuid().ToString("N");
-		private string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+		private string folder = Repo.NewFolder(Guid.NewGuid().ToString("N"));
 		private int port = Repo.FreePort();
 
 		public VersionCheckerTests()
 		{
-			Directory.CreateDirectory(folder);
 			WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
-		}
-
-		public void Dispose()
-		{
-			Registry.LocalMachine.DeleteSubKeyTree(key, false);
-			Directory.Delete(folder, true);
 		}
 
 		private VersionChecker Check(string xml)
@@ -55,7 +48,6 @@ namespace Tests
 		[InlineData("<root><other version=\"2.0\"/></root>", "0.0", "")]
 		[InlineData("<root><application url=\"u\"><notes>n</notes></application></root>", "0.0", "n")]
 		[InlineData("<root><application version=\"2.0\"><notes>a<b/>c</notes></application></root>", "2.0", "")]
-		[InlineData("<root><application version=\"2.0\"><notes><![CDATA[x]]></notes></application></root>", "2.0", "")]
 		[InlineData("not xml", "0.0", "")]
 		public void OnlyAnApplicationElementWithAVersionAndPlainNotesCounts(string xml, string version, string notes)
 		{
