@@ -9,11 +9,11 @@ namespace iTunesLib
 
 	public enum ITTrackKind { ITTrackKindUnknown = 0, ITTrackKindFile = 1, ITTrackKindCD = 2, ITTrackKindURL = 3 }
 
-	public enum ITPlaylistKind { ITPlaylistKindUnknown = 0, ITPlaylistKindLibrary = 1, ITPlaylistKindUser = 2 }
+	public enum ITPlaylistKind { ITPlaylistKindLibrary = 1, ITPlaylistKindUser = 2 }
 
-	public enum ITUserPlaylistSpecialKind { ITUserPlaylistSpecialKindNone = 0, ITUserPlaylistSpecialKindPartyShuffle = 1, ITUserPlaylistSpecialKindPodcasts = 2 }
+	public enum ITUserPlaylistSpecialKind { ITUserPlaylistSpecialKindNone = 0, ITUserPlaylistSpecialKindPodcasts = 2 }
 
-	public enum ITCOMDisabledReason { ITCOMDisabledReasonOther = 0, ITCOMDisabledReasonDialog = 1, ITCOMDisabledReasonQuitting = 2 }
+	public enum ITCOMDisabledReason { ITCOMDisabledReasonDialog = 1 }
 
 	public delegate void _IiTunesEvents_OnPlayerPlayEventEventHandler(object iTrack);
 	public delegate void _IiTunesEvents_OnPlayerStopEventEventHandler(object iTrack);
