@@ -11,6 +11,15 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
+namespace System.Runtime.CompilerServices
+{
+	/// <summary>Marks a module initializer, which net48 has no attribute for.</summary>
+	[AttributeUsage(AttributeTargets.Method)]
+	internal sealed class ModuleInitializerAttribute : Attribute
+	{
+	}
+}
+
 namespace Tests
 {
 	/// <summary>All window work runs on one thread with a message loop, as in the program.</summary>
@@ -118,7 +127,9 @@ namespace Tests
 		/// <summary>This run's own empty folder, named by the run settings (see Tests.csproj).</summary>
 		public static readonly string RunFolder = Environment.GetEnvironmentVariable("TEST_RUN_FOLDER");
 
-		static Repo()
+		/// <summary>Runs as the tests are loaded: the run's folder goes when they are done.</summary>
+		[System.Runtime.CompilerServices.ModuleInitializer]
+		internal static void RemoveRunFolderAtEnd()
 		{
 			AppDomain.CurrentDomain.DomainUnload += (s, e) => { if (Directory.Exists(RunFolder)) Directory.Delete(RunFolder, true); };
 		}

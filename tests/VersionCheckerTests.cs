@@ -44,6 +44,12 @@ namespace Tests
 			Assert.Equal("2.1.0", stored.GetValue("Version"));
 		}
 
+		[Fact]
+		public void TheProgramsOwnVersionIsNotNewer()
+		{
+			Assert.False(Check("<root><application version=\"1.0.0\"/></root>").IsNewVersionAvailable());
+		}
+
 		[Theory]
 		[InlineData("<root><other version=\"2.0\"/></root>", "0.0", "")]
 		[InlineData("<root><application url=\"u\"><notes>n</notes></application></root>", "0.0", "n")]
