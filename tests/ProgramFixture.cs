@@ -24,7 +24,7 @@ namespace Tests
 				Updates = StandInProcess.UpdateServer(Repo.NewFolder("no-versions"), port);
 				WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + port);
 				ITunes = StandInProcess.ITunes();
-				Priv.Set(NowPlaying.Instance, "tempImagePath", Path.Combine(Repo.RunFolder, "tmp.img"));
+				Priv.Set(NowPlaying.Instance, "tempImagePath", Path.Combine(Repo.NewFolder("artwork"), "tmp.img"));
 				Priv.Set(NowPlaying.Instance, "lastPlayedTrack", null);
 				Window = Ui.Run(() => new NowPlayingMainWnd());
 				Ui.Run(() => Priv.Call(Window, "Form1_Load", null, null));
