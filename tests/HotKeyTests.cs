@@ -9,7 +9,7 @@ namespace Tests
 	/// <summary>SystemHotKey's rules and the shortcut dialog's Test button, on the user32 stand-in.</summary>
 	public class HotKeyTests
 	{
-		private static bool Free(Keys key, bool alt)
+		internal static bool Free(Keys key, bool alt)
 		{
 			return Ui.Run(() => SystemHotKey.testHotKeyCombination(new Control(), key, true, true, alt, false));
 		}

@@ -150,7 +150,7 @@ namespace Tests
 			// Turned off, the keys are given back and do nothing; turned on again, they work.
 			Settings.Instance.ActivateHotKeys = false;
 			Ui.Run(() => Priv.Call(f.Window, "updateComponents"));
-			Assert.True(Ui.Run(() => SystemHotKey.testHotKeyCombination(new Control(), Keys.Right, true, true, true, false)));
+			Assert.True(HotKeyTests.Free(Keys.Right, true));
 			mark = f.ITunes.Count;
 			Press("ctrl+shift+alt+Right");
 			Settings.Instance.ActivateHotKeys = true;
