@@ -17,6 +17,7 @@ namespace Tests
 			public new bool MouseInWindow { set { base.MouseInWindow = value; } }
 			public int Ticks { get { return StaticTicks; } }
 			public int HeldTicks { get { return DisplayTicks; } set { DisplayTicks = value; } }
+			public Region Cut(Bitmap img, Color transparency) { return calcRegion(img, transparency); }
 		}
 
 		[Fact]
@@ -68,6 +69,23 @@ namespace Tests
 			Assert.True(Ui.Run(() => popup.Shown && popup.Visible));
 			Ui.Run(() => popup.MouseInWindow = false);
 			Assert.True(Ui.WaitFor(() => popup.Hidden && !popup.Visible, 5000));
+		}
+
+		[Fact]
+		public void TheRegionCutsAwayTheTransparencyColourByValueWhateverItsName()
+		{
+			Ui.Run(() => {
+				Popup popup = new Popup();
+				Bitmap img = new Bitmap(250, 110);
+				using (Graphics g = Graphics.FromImage(img))
+					g.Clear(Color.Fuchsia);
+				img.SetPixel(245, 50, Color.White);
+				Region region = popup.Cut(img, Color.Fuchsia);
+				Assert.False(region.IsVisible(2, 50));
+				Assert.True(region.IsVisible(245, 50));
+				Assert.True(region.IsVisible(100, 50));
+				popup.Dispose();
+			});
 		}
 
 		[Fact]

@@ -177,6 +177,8 @@ namespace Tests
 			f.ITunes = StandInProcess.ITunes();
 			Ui.Run(() => Priv.Call(f.Window, "timer1_Tick", null, EventArgs.Empty));
 			Assert.True(Ui.Run(() => NowPlaying.Instance.IsConnected));
+			// The new player has no current track yet, so a rating does nothing.
+			Ui.Run(() => NowPlaying.Instance.changeCurrentTrackRating(3));
 			f.Play(2, "Evening Rain");
 		}
 	}

@@ -225,7 +225,7 @@ namespace tnpApp {
             for(row = 0; row < height; row++) {
                 for(column = 0; column < 8; column++) {
                     Color c = img.GetPixel(column, row);
-                    if(c != transparency) {
+                    if(c.ToArgb() != transparency.ToArgb()) {
                         gp.AddRectangle(new Rectangle(column, row, 
                                                       1, 1));
                     }
@@ -236,7 +236,7 @@ namespace tnpApp {
             for(row = 0; row < height; row++) {
                 for(column = 240; column < width; column++) {
                     Color c = img.GetPixel(column, row);
-                    if (c != transparency) {
+                    if (c.ToArgb() != transparency.ToArgb()) {
                         gp.AddRectangle(new Rectangle(column, row, 
                                                       1, 1));
                     }

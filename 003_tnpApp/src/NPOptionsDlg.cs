@@ -882,6 +882,7 @@ namespace tnpApp {
 					shortcutList.Items.Add( o );
 				}
 			}
+			dialog.Dispose();
 		}
 
 		/// <summary>

@@ -265,6 +265,8 @@ namespace tnpApp
 			this.ratingStars.TabIndex = 11;
 			this.toolTip1.SetToolTip(this.ratingStars, "Track Rating");
 			this.ratingStars.ratingChange += new GalveNex.RatingChangeEventHandler(this.ratingStars_ratingChange);
+			this.ratingStars.MouseEnter += new System.EventHandler(this.NotificationPopupWnd_MouseEnter);
+			this.ratingStars.MouseLeave += new System.EventHandler(this.NotificationPopupWnd_MouseLeave);
 			// 
 			// searchlabel
 			// 
@@ -499,7 +501,7 @@ namespace tnpApp
             else if (DisplayLocation == NotifyLocation.BottomLeft)
                 notifyLoc = new System.Drawing.Point(workArea.Left, workArea.Bottom - this.DesktopBounds.Height - 1);
             else if (DisplayLocation == NotifyLocation.Centre)
-                notifyLoc = new System.Drawing.Point((workArea.Width - this.DesktopBounds.Width) / 2, (workArea.Height - this.DesktopBounds.Height) / 2);
+                notifyLoc = new System.Drawing.Point(workArea.Left + (workArea.Width - this.DesktopBounds.Width) / 2, workArea.Top + (workArea.Height - this.DesktopBounds.Height) / 2);
 
             // set notification window location
             this.DesktopLocation = notifyLoc;

@@ -268,9 +268,11 @@ namespace tnpApp
 				
 				art.SaveArtworkToFile(tempImagePath);
 				try{
-				  System.IO.Stream st = System.IO.File.Open(tempImagePath,System.IO.FileMode.Open ,System.IO.FileAccess.Read);
+				  // The image needs its stream for as long as it lives, so the file is read into a
+				  // memory stream that stays open; the file itself is closed at once, even when the
+				  // data does not decode.
+				  System.IO.Stream st = new System.IO.MemoryStream(System.IO.File.ReadAllBytes(tempImagePath));
 				  img=System.Drawing.Image.FromStream(st);
-				  st.Close();
 				}catch( Exception e ){
 					Trace.WriteLine(e.Message);
 					img=null;
@@ -494,6 +496,9 @@ namespace tnpApp
 			}
 			
 			iTunesLib.IITTrack track = iTunes.CurrentTrack;
+			
+			if( track == null )
+				return;
 			
 			// Only file tracks take a rating. The 0–5 star value is scaled by 20, so 3 stars
 			// becomes 60.

@@ -472,8 +472,10 @@ namespace tnpApp
 					} 
 					catch(Exception ex) 
 					{
-						// there was a problem, display an error box
+						// there was a problem, display an error box; the scan waits until it is answered
+						timer1.Stop();
 						DialogResult result = MessageBox.Show("An error occurred whilst trying to connect to iTunes. Error message: " + ex.Message + "\nDo you wish to close NotifyTunes?", "NotifyTunes Error", MessageBoxButtons.YesNo);
+						timer1.Start();
 						if (result == DialogResult.Yes)
 						{
 							this.menuItem5_Click(null, null);
@@ -519,9 +521,9 @@ namespace tnpApp
 		{
 			if (m.Msg == WM_QUERYENDSESSION)
 			{
-				// Unhooks iTunes while the session is ending. The message still goes to
-				// base.WndProc, so the shutdown reply is left to the default handling.
-				f2.Show();
+				// Hides the popup and unhooks iTunes while the session is ending. The message still
+				// goes to base.WndProc, so the shutdown reply is left to the default handling.
+				f2.hideForm();
 				NowPlaying.Instance.disconnectITunes();
 			}
 			else if (m.Msg == WM_HOTKEY)
