@@ -104,8 +104,8 @@ namespace Tests
 				f.Click("notifyIcon_Click");
 				Assert.True(Ui.WaitFor(() => f.Popup.Visible));
 				Rectangle shown = Ui.Run(() => f.Popup.DesktopBounds);
-				Assert.Equal(i == 0 || i == 4 ? area.Left : i == 2 ? (area.Width - shown.Width) / 2 : area.Right - shown.Width - 1, shown.X);
-				Assert.Equal(i < 2 ? area.Top : i == 2 ? (area.Height - shown.Height) / 2 : area.Bottom - shown.Height - 1, shown.Y);
+				Assert.Equal(i == 0 || i == 4 ? area.Left : i == 2 ? area.Left + (area.Width - shown.Width) / 2 : area.Right - shown.Width - 1, shown.X);
+				Assert.Equal(i < 2 ? area.Top : i == 2 ? area.Top + (area.Height - shown.Height) / 2 : area.Bottom - shown.Height - 1, shown.Y);
 			}
 
 			// Its close mark hides it.

@@ -65,7 +65,7 @@ namespace tnpApp
             messageLbl.Text = message;
 
             Rectangle workArea = Screen.GetWorkingArea(new System.Drawing.Point(0, 0));
-            this.DesktopLocation = new System.Drawing.Point((workArea.Width - this.Width) / 2, (workArea.Height - this.Height) / 2);
+            this.DesktopLocation = new System.Drawing.Point(workArea.Left + (workArea.Width - this.Width) / 2, workArea.Top + (workArea.Height - this.Height) / 2);
 
             displayForm();
         }

@@ -38,7 +38,7 @@ namespace tnpApp
                     targetPoint = new Point(workingArea.Left, workingArea.Bottom - height - 1);
                     break;
                 case NotificationPopupWnd.NotifyLocation.Centre:
-                    targetPoint = new Point((workingArea.Width - width) / 2, (workingArea.Height - height) / 2);
+                    targetPoint = new Point(workingArea.Left + (workingArea.Width - width) / 2, workingArea.Top + (workingArea.Height - height) / 2);
                     break;
                 default:
                     targetPoint = new Point(workingArea.Right - width - 1, workingArea.Bottom - height - 1);
