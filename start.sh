@@ -4,7 +4,7 @@
 # update server stand-in serving stubs/UpdateServer/versions, and runs the program through an
 # executable named NotifyTunes. A second start finds the first copy running and exits at once.
 root=$(cd "$(dirname "$0")" && pwd)
-bin="$root/003_tnpApp/bin/Debug/net48"
+bin="$root/tnpApp/bin/Debug/net48"
 [ -f "$bin/NotifyTunes.exe" ] || dotnet build "$root/NotifyTunes.slnx" >/dev/null || exit 1
 started=()
 if [ -z "$DISPLAY" ]; then

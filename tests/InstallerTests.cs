@@ -10,7 +10,7 @@ namespace Tests
 		public void WhileITunesRunsSetupAsksAndRetryGoesOnOnceItHasQuit()
 		{
 			string dir = Repo.NewFolder("install");
-			File.Copy(Path.Combine(Repo.Root, "001_MIVITRAInstallUtilities/bin/Debug/net48/MIVITRAInstallUtilities.dll"), Path.Combine(dir, "MIVITRAInstallUtilities.dll"));
+			File.Copy(Path.Combine(Repo.Root, "MIVITRAInstallUtilities/bin/Debug/net48/MIVITRAInstallUtilities.dll"), Path.Combine(dir, "MIVITRAInstallUtilities.dll"));
 			StandInProcess iTunes = StandInProcess.ITunes();
 			ProcessStartInfo info = new ProcessStartInfo("mono", "/usr/lib/mono/4.5/installutil.exe MIVITRAInstallUtilities.dll");
 			info.UseShellExecute = false;
