@@ -21,7 +21,7 @@ namespace Tests
 			f.Play(1, "Morning Light");
 			Assert.True(File.Exists(NowPlaying.Instance.ArtworkPath));
 			Settings.Instance.DisplayTime = 11;
-			f.Click("menuItem5_Click");
+			f.Click("exitMI_Click");
 			Assert.Equal(11, Registry.CurrentUser.OpenSubKey(Settings.regKey).GetValue("DisplayTime"));
 			Assert.False(NowPlaying.Instance.IsConnected);
 			Assert.False(File.Exists(NowPlaying.Instance.ArtworkPath));

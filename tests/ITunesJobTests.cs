@@ -152,7 +152,7 @@ namespace Tests
 			int mark = f.ITunes.Count;
 			f.ITunes.Send("lock");
 			Assert.True(f.ITunes.WaitForLine("event comdisabled", mark));
-			Ui.Run(() => Priv.Call(f.Window, "timer1_Tick", null, EventArgs.Empty));
+			Ui.Run(() => Priv.Call(f.Window, "scanTimer_Tick", null, EventArgs.Empty));
 			f.Click("nextTrackMI_Click");
 			f.Click("addToPlaylistMI_Click");
 			f.ITunes.Send("unlock");
@@ -171,11 +171,11 @@ namespace Tests
 			Assert.True(Ui.WaitFor(() => !NowPlaying.Instance.IsConnected && !f.Popup.Visible));
 			Assert.True(Ui.WaitFor(() => f.Window.notifyIcon.Text.StartsWith("NotifyTunes (Waiting for iTunes)")));
 			Assert.True(Ui.WaitFor(() => f.ITunes.HasExited));
-			Ui.Run(() => Priv.Call(f.Window, "timer1_Tick", null, EventArgs.Empty));
+			Ui.Run(() => Priv.Call(f.Window, "scanTimer_Tick", null, EventArgs.Empty));
 			Assert.False(Ui.Run(() => NowPlaying.Instance.IsConnected));
 
 			f.ITunes = StandInProcess.ITunes();
-			Ui.Run(() => Priv.Call(f.Window, "timer1_Tick", null, EventArgs.Empty));
+			Ui.Run(() => Priv.Call(f.Window, "scanTimer_Tick", null, EventArgs.Empty));
 			Assert.True(Ui.Run(() => NowPlaying.Instance.IsConnected));
 			// The new player has no current track yet, so a rating does nothing.
 			Ui.Run(() => NowPlaying.Instance.changeCurrentTrackRating(3));

@@ -27,7 +27,7 @@ namespace Tests
 				Priv.Set(NowPlaying.Instance, "tempImagePath", Path.Combine(Repo.NewFolder("artwork"), "tmp.img"));
 				Priv.Set(NowPlaying.Instance, "lastPlayedTrack", null);
 				Window = Ui.Run(() => new NowPlayingMainWnd());
-				Ui.Run(() => Priv.Call(Window, "Form1_Load", null, null));
+				Ui.Run(() => Priv.Call(Window, "NowPlayingMainWnd_Load", null, null));
 				Settings.Instance.TrackChangeOnly = false;
 				NowPlaying.Instance.TrackChangeOnly = false;
 				Assert.True(Ui.WaitFor(() => NowPlaying.Instance.IsConnected));
@@ -39,7 +39,7 @@ namespace Tests
 
 		public NotificationPopupWnd Popup
 		{
-			get { return Priv.Get<NotificationPopupWnd>(Window, "f2"); }
+			get { return Priv.Get<NotificationPopupWnd>(Window, "popupWnd"); }
 		}
 
 		public string PopupText(string label)

@@ -47,7 +47,7 @@ namespace Tests
 				dlg.SearchSelectionIndex = 2;
 				dlg.ActivateHotKeys = false;
 				dlg.CheckingInterval = VersionChecker.CheckInterval.Monthly;
-				Priv.Get<Button>(dlg, "button1").PerformClick();
+				Priv.Get<Button>(dlg, "okBtn").PerformClick();
 			});
 			RegistryKey key = Registry.CurrentUser.OpenSubKey(Settings.regKey);
 			Assert.Equal(0, key.GetValue("ScreenLocation"));
@@ -109,7 +109,7 @@ namespace Tests
 			}
 
 			// Its close mark hides it.
-			Ui.Run(() => Priv.Call(f.Popup, "label1_Click", null, EventArgs.Empty));
+			Ui.Run(() => Priv.Call(f.Popup, "closeLbl_Click", null, EventArgs.Empty));
 			Assert.False(Ui.Run(() => f.Popup.Visible));
 		}
 
@@ -178,7 +178,7 @@ namespace Tests
 					Priv.Get<Button>(hk, "okBtn").PerformClick();
 				});
 				Priv.Get<Button>(dlg, "editShortcutBtn").PerformClick();
-				Priv.Get<Button>(dlg, "button1").PerformClick();
+				Priv.Get<Button>(dlg, "okBtn").PerformClick();
 			});
 			Assert.Equal((int)Keys.N, Settings.Instance.NextHKKey);
 			int mark = f.ITunes.Count;

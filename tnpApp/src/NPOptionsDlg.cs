@@ -15,7 +15,7 @@ namespace tnpApp {
 		#region UI Elements
 		private System.Windows.Forms.ToolTip toolTip1;
 		private System.Windows.Forms.Button cancelBtn;
-		private System.Windows.Forms.Button button1;
+		private System.Windows.Forms.Button okBtn;
 		private System.Windows.Forms.TabControl tabControl1;
 		private System.Windows.Forms.TabPage displayTP;
 		private System.Windows.Forms.Label label6;
@@ -121,7 +121,7 @@ namespace tnpApp {
 			this.editShortcutBtn = new System.Windows.Forms.Button();
 			this.displayConfirmBox = new System.Windows.Forms.CheckBox();
 			this.cancelBtn = new System.Windows.Forms.Button();
-			this.button1 = new System.Windows.Forms.Button();
+			this.okBtn = new System.Windows.Forms.Button();
 			this.tabControl1 = new System.Windows.Forms.TabControl();
 			this.displayTP = new System.Windows.Forms.TabPage();
 			this.label3 = new System.Windows.Forms.Label();
@@ -294,14 +294,14 @@ namespace tnpApp {
 			this.cancelBtn.TabIndex = 13;
 			this.cancelBtn.Text = "Cancel";
 			// 
-			// button1
+			// okBtn
 			// 
-			this.button1.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
-			this.button1.DialogResult = System.Windows.Forms.DialogResult.OK;
-			this.button1.Location = new System.Drawing.Point(156, 299);
-			this.button1.Name = "button1";
-			this.button1.TabIndex = 12;
-			this.button1.Text = "OK";
+			this.okBtn.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
+			this.okBtn.DialogResult = System.Windows.Forms.DialogResult.OK;
+			this.okBtn.Location = new System.Drawing.Point(156, 299);
+			this.okBtn.Name = "okBtn";
+			this.okBtn.TabIndex = 12;
+			this.okBtn.Text = "OK";
 			// 
 			// tabControl1
 			// 
@@ -551,7 +551,7 @@ namespace tnpApp {
 			this.AutoScaleBaseSize = new System.Drawing.Size(5, 13);
 			this.ClientSize = new System.Drawing.Size(330, 335);
 			this.Controls.Add(this.tabControl1);
-			this.Controls.Add(this.button1);
+			this.Controls.Add(this.okBtn);
 			this.Controls.Add(this.cancelBtn);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));

@@ -12,7 +12,7 @@ namespace tnpApp
     public class NotificationPopupWnd : AniTransForm
     {
         #region Component members
-        private System.Windows.Forms.Label label1;
+        private System.Windows.Forms.Label closeLbl;
         private System.Windows.Forms.PictureBox trackImageBox;
         private System.Windows.Forms.Label trackNameLbl;
         private System.Windows.Forms.Label albumLbl;
@@ -116,7 +116,7 @@ namespace tnpApp
 		{
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(NotificationPopupWnd));
-			this.label1 = new System.Windows.Forms.Label();
+			this.closeLbl = new System.Windows.Forms.Label();
 			this.imageList1 = new System.Windows.Forms.ImageList(this.components);
 			this.trackImageBox = new System.Windows.Forms.PictureBox();
 			this.trackNameLbl = new System.Windows.Forms.Label();
@@ -130,20 +130,20 @@ namespace tnpApp
 			this.searchlabel = new System.Windows.Forms.Label();
 			this.SuspendLayout();
 			// 
-			// label1
+			// closeLbl
 			// 
-			this.label1.BackColor = System.Drawing.Color.Transparent;
-			this.label1.Cursor = System.Windows.Forms.Cursors.Hand;
-			this.label1.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.label1.Location = new System.Drawing.Point(233, 7);
-			this.label1.Name = "label1";
-			this.label1.Size = new System.Drawing.Size(10, 10);
-			this.label1.TabIndex = 0;
-			this.label1.TextAlign = System.Drawing.ContentAlignment.TopRight;
-			this.toolTip1.SetToolTip(this.label1, "Close");
-			this.label1.Click += new System.EventHandler(this.label1_Click);
-			this.label1.MouseEnter += new System.EventHandler(this.label1_MouseEnter);
-			this.label1.MouseLeave += new System.EventHandler(this.label1_MouseLeave);
+			this.closeLbl.BackColor = System.Drawing.Color.Transparent;
+			this.closeLbl.Cursor = System.Windows.Forms.Cursors.Hand;
+			this.closeLbl.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.closeLbl.Location = new System.Drawing.Point(233, 7);
+			this.closeLbl.Name = "closeLbl";
+			this.closeLbl.Size = new System.Drawing.Size(10, 10);
+			this.closeLbl.TabIndex = 0;
+			this.closeLbl.TextAlign = System.Drawing.ContentAlignment.TopRight;
+			this.toolTip1.SetToolTip(this.closeLbl, "Close");
+			this.closeLbl.Click += new System.EventHandler(this.closeLbl_Click);
+			this.closeLbl.MouseEnter += new System.EventHandler(this.closeLbl_MouseEnter);
+			this.closeLbl.MouseLeave += new System.EventHandler(this.closeLbl_MouseLeave);
 			// 
 			// imageList1
 			// 
@@ -298,7 +298,7 @@ namespace tnpApp
 			this.Controls.Add(this.artistLbl);
 			this.Controls.Add(this.albumLbl);
 			this.Controls.Add(this.trackNameLbl);
-			this.Controls.Add(this.label1);
+			this.Controls.Add(this.closeLbl);
 			this.Controls.Add(this.trackImageBox);
 			this.Controls.Add(this.noImageLbl);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
@@ -311,7 +311,7 @@ namespace tnpApp
 			this.Text = "Now Playing - (NotifyTunes)";
 			this.TopMost = true;
 			this.TransparencyKey = System.Drawing.Color.Fuchsia;
-			this.Paint += new System.Windows.Forms.PaintEventHandler(this.Form2_Paint);
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.NotificationPopupWnd_Paint);
 			this.MouseEnter += new System.EventHandler(this.NotificationPopupWnd_MouseEnter);
 			this.MouseLeave += new System.EventHandler(this.NotificationPopupWnd_MouseLeave);
 			this.ResumeLayout(false);
@@ -445,7 +445,7 @@ namespace tnpApp
 		#endregion
 
         #region Form event handlers
-		private void label1_Click(object sender, System.EventArgs e)
+		private void closeLbl_Click(object sender, System.EventArgs e)
 		{
 			hideForm();
 		}
@@ -510,7 +510,7 @@ namespace tnpApp
 
 		#endregion
 
-        private void Form2_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
+        private void NotificationPopupWnd_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
         {
         }
 
@@ -518,13 +518,13 @@ namespace tnpApp
 		#region Mouse Move stuff
 
 		// For when the mouse moves over the close label
-		private void label1_MouseEnter(object sender, System.EventArgs e)
+		private void closeLbl_MouseEnter(object sender, System.EventArgs e)
 		{
 			NotificationPopupWnd_MouseEnter(sender, e);
 		}
 
 		// for when the mouse moves away from the close label
-		private void label1_MouseLeave(object sender, System.EventArgs e)
+		private void closeLbl_MouseLeave(object sender, System.EventArgs e)
 		{
 			NotificationPopupWnd_MouseLeave(sender, e);
 		}

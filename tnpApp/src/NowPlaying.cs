@@ -80,7 +80,7 @@ namespace tnpApp
 			set{quitEventHandler = value;}
 		}
 		
-		public AboutToQuitEventDelegate AbouToQuitDelegate
+		public AboutToQuitEventDelegate AboutToQuitDelegate
 		{
 			set{aboutToQuitEventHandler = value;}
 		}

@@ -33,11 +33,11 @@ namespace tnpApp
 		private System.ComponentModel.IContainer components;
 		
 		//Top-Level display window
-		protected NotificationPopupWnd f2;
-		private System.Windows.Forms.Timer timer1;
+		protected NotificationPopupWnd popupWnd;
+		private System.Windows.Forms.Timer scanTimer;
 		private System.Windows.Forms.ContextMenu notifyContextMenu;
-		private System.Windows.Forms.MenuItem menuItem4;
-		private System.Windows.Forms.MenuItem menuItem5;
+		private System.Windows.Forms.MenuItem exitSeparatorMI;
+		private System.Windows.Forms.MenuItem exitMI;
 		public System.Windows.Forms.NotifyIcon notifyIcon;
 		private System.Windows.Forms.MenuItem aboutMenuItem;
 		
@@ -54,7 +54,7 @@ namespace tnpApp
 		
 		//Update available
 		private System.Windows.Forms.MenuItem optionsMI;
-		private System.Windows.Forms.MenuItem menuItem2;
+		private System.Windows.Forms.MenuItem optionsSeparatorMI;
 		private System.Windows.Forms.MenuItem updateMI;
 		protected string runningUpdateTooltip;
 		protected string waitingUpdateTooltip;
@@ -63,7 +63,7 @@ namespace tnpApp
 		private System.Windows.Forms.MenuItem addToPlaylistMI;
 		private System.Windows.Forms.MenuItem nextTrackMI;
 		private System.Windows.Forms.MenuItem prevTrackMI;
-		private System.Windows.Forms.MenuItem menuItem7;
+		private System.Windows.Forms.MenuItem nowPlayingSeparatorMI;
 		
 		protected VersionChecker versionCheck;
 		private System.Windows.Forms.MenuItem amazonSearchMI;
@@ -84,7 +84,7 @@ namespace tnpApp
 			
 			notifyIcon.DoubleClick += new EventHandler(this.notifyIcon_Click);
 			
-			f2 = new NotificationPopupWnd(this);
+			popupWnd = new NotificationPopupWnd(this);
 			
 			//Setup icon images
 			notifyImages = new System.Drawing.Icon[6];
@@ -150,43 +150,43 @@ namespace tnpApp
 		{
 			this.components = new System.ComponentModel.Container();
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(NowPlayingMainWnd));
-			this.timer1 = new System.Windows.Forms.Timer(this.components);
+			this.scanTimer = new System.Windows.Forms.Timer(this.components);
 			this.notifyContextMenu = new System.Windows.Forms.ContextMenu();
 			this.nowPlayingMI = new System.Windows.Forms.MenuItem();
-			this.menuItem7 = new System.Windows.Forms.MenuItem();
+			this.nowPlayingSeparatorMI = new System.Windows.Forms.MenuItem();
 			this.addToPlaylistMI = new System.Windows.Forms.MenuItem();
 			this.playControlsMI = new System.Windows.Forms.MenuItem();
 			this.playPauseMI = new System.Windows.Forms.MenuItem();
 			this.nextTrackMI = new System.Windows.Forms.MenuItem();
 			this.prevTrackMI = new System.Windows.Forms.MenuItem();
 			this.amazonSearchMI = new System.Windows.Forms.MenuItem();
-			this.menuItem2 = new System.Windows.Forms.MenuItem();
+			this.optionsSeparatorMI = new System.Windows.Forms.MenuItem();
 			this.optionsMI = new System.Windows.Forms.MenuItem();
 			this.updateMI = new System.Windows.Forms.MenuItem();
 			this.aboutMenuItem = new System.Windows.Forms.MenuItem();
-			this.menuItem4 = new System.Windows.Forms.MenuItem();
-			this.menuItem5 = new System.Windows.Forms.MenuItem();
+			this.exitSeparatorMI = new System.Windows.Forms.MenuItem();
+			this.exitMI = new System.Windows.Forms.MenuItem();
 			// 
-			// timer1
+			// scanTimer
 			// 
-			this.timer1.Enabled = true;
-			this.timer1.Interval = 1000;
-			this.timer1.Tick += new System.EventHandler(this.timer1_Tick);
+			this.scanTimer.Enabled = true;
+			this.scanTimer.Interval = 1000;
+			this.scanTimer.Tick += new System.EventHandler(this.scanTimer_Tick);
 			// 
 			// notifyContextMenu
 			// 
 			this.notifyContextMenu.MenuItems.AddRange(new System.Windows.Forms.MenuItem[] {
 						this.nowPlayingMI,
-						this.menuItem7,
+						this.nowPlayingSeparatorMI,
 						this.addToPlaylistMI,
 						this.playControlsMI,
 						this.amazonSearchMI,
-						this.menuItem2,
+						this.optionsSeparatorMI,
 						this.optionsMI,
 						this.updateMI,
 						this.aboutMenuItem,
-						this.menuItem4,
-						this.menuItem5});
+						this.exitSeparatorMI,
+						this.exitMI});
 			// 
 			// nowPlayingMI
 			// 
@@ -195,10 +195,10 @@ namespace tnpApp
 			this.nowPlayingMI.Text = "Now Playing...";
 			this.nowPlayingMI.Click += new System.EventHandler(this.notifyIcon_Click);
 			// 
-			// menuItem7
+			// nowPlayingSeparatorMI
 			// 
-			this.menuItem7.Index = 1;
-			this.menuItem7.Text = "-";
+			this.nowPlayingSeparatorMI.Index = 1;
+			this.nowPlayingSeparatorMI.Text = "-";
 			// 
 			// addToPlaylistMI
 			// 
@@ -246,10 +246,10 @@ namespace tnpApp
 			this.amazonSearchMI.Text = "Search Amazon...";
 			this.amazonSearchMI.Click += new System.EventHandler(this.amazonSearchMI_Click);
 			// 
-			// menuItem2
+			// optionsSeparatorMI
 			// 
-			this.menuItem2.Index = 5;
-			this.menuItem2.Text = "-";
+			this.optionsSeparatorMI.Index = 5;
+			this.optionsSeparatorMI.Text = "-";
 			// 
 			// optionsMI
 			// 
@@ -270,16 +270,16 @@ namespace tnpApp
 			this.aboutMenuItem.Text = "About...";
 			this.aboutMenuItem.Click += new System.EventHandler(this.aboutMenuItem_Click);
 			// 
-			// menuItem4
+			// exitSeparatorMI
 			// 
-			this.menuItem4.Index = 9;
-			this.menuItem4.Text = "-";
+			this.exitSeparatorMI.Index = 9;
+			this.exitSeparatorMI.Text = "-";
 			// 
-			// menuItem5
+			// exitMI
 			// 
-			this.menuItem5.Index = 10;
-			this.menuItem5.Text = "Exit";
-			this.menuItem5.Click += new System.EventHandler(this.menuItem5_Click);
+			this.exitMI.Index = 10;
+			this.exitMI.Text = "Exit";
+			this.exitMI.Click += new System.EventHandler(this.exitMI_Click);
 			// 
 			// NowPlayingMainWnd
 			// 
@@ -296,7 +296,7 @@ namespace tnpApp
 			this.TopMost = true;
 			this.WindowState = System.Windows.Forms.FormWindowState.Minimized;
 			this.Closing += new System.ComponentModel.CancelEventHandler(this.NowPlayingMainWnd_Closing);
-			this.Load += new System.EventHandler(this.Form1_Load);
+			this.Load += new System.EventHandler(this.NowPlayingMainWnd_Load);
 		}
 		#endregion
 		
@@ -335,13 +335,13 @@ namespace tnpApp
 			// Called directly because the form is never shown, so its Load event would not fire on
 			// its own. Running it before Application.Run sets up settings, hotkeys and the first
 			// scan.
-			nowPWindow.Form1_Load(null,null);
+			nowPWindow.NowPlayingMainWnd_Load(null,null);
 		
 			System.Windows.Forms.Application.Run();
 			
 			nowPWindow.notifyIcon.Visible = false;
 			
-			// Application.Run returns only after Application.Exit, normally from menuItem5_Click,
+			// Application.Run returns only after Application.Exit, normally from exitMI_Click,
 			// which has already disconnected; this guard covers other exit paths.
 			if (NowPlaying.Instance.IsConnected == true)
 			{
@@ -365,41 +365,41 @@ namespace tnpApp
 				System.Diagnostics.Trace.WriteLine(ti.Name);
 				// The popup is hidden before the fields change so the new track's details are not
 				// painted into a popup that is still showing the previous one.
-				f2.hideForm();
-				f2.Track = ti.Name;
-				f2.Artist = ti.Artist;
-				f2.Album = ti.Album;
-				f2.Year = ti.Year;
-				f2.Rating = ti.Rating;
-				f2.PlayList = ti.Playlist;
+				popupWnd.hideForm();
+				popupWnd.Track = ti.Name;
+				popupWnd.Artist = ti.Artist;
+				popupWnd.Album = ti.Album;
+				popupWnd.Year = ti.Year;
+				popupWnd.Rating = ti.Rating;
+				popupWnd.PlayList = ti.Playlist;
 				
 				//Only display if it is a file track
 				if (ti.Kind == ITTrackKind.ITTrackKindFile)
 				{
-					f2.DisplayRating = true;
+					popupWnd.DisplayRating = true;
 				}
 				else
 				{
-					f2.DisplayRating = false;
+					popupWnd.DisplayRating = false;
 				}
 				
 				System.Diagnostics.Trace.Write("Checking artwork... ");
 				
 				if (ti.Artwork != null)
 				{
-					f2.Artwork = ti.Artwork;
-					f2.DisplayArtwork = true;
+					popupWnd.Artwork = ti.Artwork;
+					popupWnd.DisplayArtwork = true;
 				}
 				else
 				{
-					f2.Artwork = null;
-					f2.DisplayArtwork = false;
+					popupWnd.Artwork = null;
+					popupWnd.DisplayArtwork = false;
 				}
 				
 				
 				
 				
-				f2.displayForm();
+				popupWnd.displayForm();
 			}
 			catch (Exception ex)
 			{
@@ -412,29 +412,29 @@ namespace tnpApp
 			System.Diagnostics.Trace.WriteLine("Quitting....");
 			NowPlaying.Instance.disconnectITunes();
 			
-			f2.hideForm();
+			popupWnd.hideForm();
 			notifyIcon.Icon = notifyImages[INACTIVE_ICON + imageOffset];
 			updateContextMenu(true);
 			
-			timer1.Interval = RESCAN_INTERVAL;
-			timer1.Start();
+			scanTimer.Interval = RESCAN_INTERVAL;
+			scanTimer.Start();
 			System.Diagnostics.Trace.WriteLine("Resume scanning");		
 		}
 		
 		private void onAboutToQuitEvent_UI()
 		{
 			System.Diagnostics.Trace.WriteLine("About to quit....");
-			f2.hideForm();
+			popupWnd.hideForm();
 			
-			timer1.Interval = RESCAN_INTERVAL;
-			timer1.Start();
+			scanTimer.Interval = RESCAN_INTERVAL;
+			scanTimer.Start();
 			notifyIcon.Icon = notifyImages[INACTIVE_ICON + imageOffset];
 			updateContextMenu(true);
 		}
 		
 		
 		//Try and re-connect to iTunes
-		private void timer1_Tick(object sender, System.EventArgs e)
+		private void scanTimer_Tick(object sender, System.EventArgs e)
 		{		
 			//iTunes is connected use timer to flash systray icon
 			if (NowPlaying.Instance.IsConnected == true)
@@ -467,18 +467,18 @@ namespace tnpApp
 						// session.
 						NowPlaying.Instance.PlayDelegate = new NowPlaying.PlayEventDelegate(onPlayEvent_UI);
 						NowPlaying.Instance.QuitDelegate = new NowPlaying.QuitEventDelegate(onQuitEvent_UI);
-						NowPlaying.Instance.AbouToQuitDelegate = new NowPlaying.AboutToQuitEventDelegate(onAboutToQuitEvent_UI);
+						NowPlaying.Instance.AboutToQuitDelegate = new NowPlaying.AboutToQuitEventDelegate(onAboutToQuitEvent_UI);
 						System.Diagnostics.Trace.WriteLine("iTunes Detected");
 					} 
 					catch(Exception ex) 
 					{
 						// there was a problem, display an error box; the scan waits until it is answered
-						timer1.Stop();
+						scanTimer.Stop();
 						DialogResult result = MessageBox.Show("An error occurred whilst trying to connect to iTunes. Error message: " + ex.Message + "\nDo you wish to close NotifyTunes?", "NotifyTunes Error", MessageBoxButtons.YesNo);
-						timer1.Start();
+						scanTimer.Start();
 						if (result == DialogResult.Yes)
 						{
-							this.menuItem5_Click(null, null);
+							this.exitMI_Click(null, null);
 						}
 					}
 				}
@@ -488,10 +488,10 @@ namespace tnpApp
 				}
 			
 				//Setup timer properly
-				if (timer1.Interval != SCAN_INTERVAL)
+				if (scanTimer.Interval != SCAN_INTERVAL)
 				{
-					timer1.Interval = SCAN_INTERVAL;
-					timer1.Start();
+					scanTimer.Interval = SCAN_INTERVAL;
+					scanTimer.Start();
 				}
 			}
 			
@@ -523,7 +523,7 @@ namespace tnpApp
 			{
 				// Hides the popup and unhooks iTunes while the session is ending. The message still
 				// goes to base.WndProc, so the shutdown reply is left to the default handling.
-				f2.hideForm();
+				popupWnd.hideForm();
 				NowPlaying.Instance.disconnectITunes();
 			}
 			else if (m.Msg == WM_HOTKEY)
@@ -536,25 +536,25 @@ namespace tnpApp
 			base.WndProc(ref m);
 		}
 		
-		private void Form1_Load(object sender, System.EventArgs e)
+		private void NowPlayingMainWnd_Load(object sender, System.EventArgs e)
 		{
 			Settings.Instance.loadSettings();
 			updateComponents();
 			// The popup's handle must exist before it becomes NowPlaying's InvokeContext, since
 			// events from iTunes are marshalled through it onto the UI thread.
-			f2.initFormHandle();
-			NowPlaying.Instance.InvokeContext = f2;
+			popupWnd.initFormHandle();
+			NowPlaying.Instance.InvokeContext = popupWnd;
 			
-			timer1.Interval = SCAN_INTERVAL;
-			timer1.Start();
+			scanTimer.Interval = SCAN_INTERVAL;
+			scanTimer.Start();
 			// Runs a scan straight away rather than waiting SCAN_INTERVAL for the first tick.
-			timer1_Tick(null, null);
+			scanTimer_Tick(null, null);
 			
 			updateContextMenu(false);
 		}
 		
 		
-		private void menuItem5_Click(object sender, System.EventArgs e)
+		private void exitMI_Click(object sender, System.EventArgs e)
 		{
 			Settings.Instance.saveSettings();
 			NowPlaying.Instance.disconnectITunes();
@@ -648,35 +648,35 @@ namespace tnpApp
 		
 		private void updateComponents()
 		{
-			f2.DisplayTimeSeconds = Settings.Instance.DisplayTime;
+			popupWnd.DisplayTimeSeconds = Settings.Instance.DisplayTime;
 			NowPlaying.Instance.TrackChangeOnly = Settings.Instance.TrackChangeOnly;
 			
 			// Case order is irrelevant to matching: 0, 1, 2 and 4 map explicitly, and 3 or any
 			// out-of-range stored value falls to BottomRight.
 			switch (Settings.Instance.ScreenLocation)
 			{
-				case 0: f2.DisplayLocation = NotificationPopupWnd.NotifyLocation.TopLeft;
+				case 0: popupWnd.DisplayLocation = NotificationPopupWnd.NotifyLocation.TopLeft;
 				        break;
-				case 1: f2.DisplayLocation = NotificationPopupWnd.NotifyLocation.TopRight;
+				case 1: popupWnd.DisplayLocation = NotificationPopupWnd.NotifyLocation.TopRight;
 				        break;
-				case 2: f2.DisplayLocation = NotificationPopupWnd.NotifyLocation.Centre;
+				case 2: popupWnd.DisplayLocation = NotificationPopupWnd.NotifyLocation.Centre;
 				        break;
-				default: f2.DisplayLocation = NotificationPopupWnd.NotifyLocation.BottomRight;
+				default: popupWnd.DisplayLocation = NotificationPopupWnd.NotifyLocation.BottomRight;
 				        break;
-				case 4: f2.DisplayLocation = NotificationPopupWnd.NotifyLocation.BottomLeft;
+				case 4: popupWnd.DisplayLocation = NotificationPopupWnd.NotifyLocation.BottomLeft;
 				        break;
 			}
 			
-			f2.hideForm();
+			popupWnd.hideForm();
 			
 			// EffectType 0 or any negative value selects fade, and anything above 0 selects slide.
 			// The slide effect captures the location, so DisplayLocation must be set first.
 			if (Settings.Instance.EffectType < 1)
 			{
-				f2.Effect = new FadeEffect();
+				popupWnd.Effect = new FadeEffect();
 			}else
 			{
-				f2.Effect = new SlideEffect(f2.DisplayLocation);
+				popupWnd.Effect = new SlideEffect(popupWnd.DisplayLocation);
 			}
 			
 			if (Settings.Instance.ActivateHotKeys)
@@ -833,7 +833,7 @@ namespace tnpApp
 		private void NowPlayingMainWnd_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			System.Diagnostics.Trace.WriteLine("Closing");
-			menuItem5_Click(sender, null);
+			exitMI_Click(sender, null);
 		}
 		
 		private void updateMI_Click(object sender, System.EventArgs e)
