@@ -13,15 +13,7 @@ namespace GalveNex
 	/// </summary>
 	public class RatingStars : System.Windows.Forms.UserControl
 	{
-		private RatingChangeEventHandler _ratingChange;
-
-		public event RatingChangeEventHandler ratingChange
-		{
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
- 			add { _ratingChange += value; }
-			[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
-			remove { _ratingChange -= value; }
-		}
+		public event RatingChangeEventHandler ratingChange;
 
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.PictureBox pictureBox2;
@@ -240,8 +232,8 @@ namespace GalveNex
 
 		protected void onRatingChange(RatingChangeEventArgs e)
 		{
-			if (_ratingChange != null)
-				_ratingChange(this, e);
+			if (ratingChange != null)
+				ratingChange(this, e);
 		}
 
 		#region Event handlers
