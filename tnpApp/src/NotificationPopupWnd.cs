@@ -83,9 +83,8 @@ namespace tnpApp
 			MouseInWindow = false;
 
 			// This must run after InitializeComponent, because that is where BackgroundImage is
-			// loaded. The colour 255,0,255 equals Fuchsia, the form's BackColor and
-			// TransparencyKey.
-			this.Region = calcRegion(this.BackgroundImage as Bitmap, Color.FromArgb (255, 0, 255));
+			// loaded. Fuchsia is also the form's BackColor and TransparencyKey.
+			this.Region = calcRegion(this.BackgroundImage as Bitmap, Color.Fuchsia);
 
 			// keep reference to parent form
 			parent = p;

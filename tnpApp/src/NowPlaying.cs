@@ -544,9 +544,9 @@ namespace tnpApp
 				
 				// Create New
 				if( thePlaylist == null ){
-					object tmpTempSource = sharedSource;
-					thePlaylist = iTunes.CreatePlaylistInSource(playlistName,ref tmpTempSource);
-					tmpTempSource=null;
+					object tmpSource = sharedSource;
+					thePlaylist = iTunes.CreatePlaylistInSource(playlistName,ref tmpSource);
+					tmpSource=null;
 				}
 					
 				// Tracks are added only to user playlists, and the same track is not added twice.

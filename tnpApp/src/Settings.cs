@@ -163,9 +163,9 @@ namespace tnpApp {
             TrackChangeOnly = ((int)rk.GetValue("TrackChangeOnly",1)) < 1 ? false : true;
             ScreenLocation = (int)rk.GetValue("ScreenLocation",3);
             ActivateHotKeys = ((int)rk.GetValue("ActivateHK",0))<1 ? false : true;
-            NextHKKey = (int)rk.GetValue("nextKey",39);
+            NextHKKey = (int)rk.GetValue("nextKey",(int)System.Windows.Forms.Keys.Right);
             NextHKMod = (int)rk.GetValue("nextMod",7);
-            PrevHKKey = (int)rk.GetValue("prevKey",37);
+            PrevHKKey = (int)rk.GetValue("prevKey",(int)System.Windows.Forms.Keys.Left);
             PrevHKMod = (int)rk.GetValue("prevMod",7);
             PlayListHKMod = (int)rk.GetValue("plMod",7);
             // Key defaults are Keys values stored as their int codes.

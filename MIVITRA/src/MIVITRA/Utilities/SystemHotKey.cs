@@ -41,7 +41,7 @@ namespace MIVITRA.Utilities
         /// Id 0xBFFE (49150) is reserved for testHotKeyCombination; instance ids wrap back to 0
         /// before reaching it, so a probe never collides with a live hot key.
         /// </summary>
-        private static int testHotKeyId = System.Convert.ToInt32("0xBFFE", 16);
+        private static int testHotKeyId = 0xBFFE;
         /// <summary>
         /// Ids are handed out from a static counter with no locking, so construct hot keys from a
         /// single thread. After wrap-around an old id may be reissued while still registered.

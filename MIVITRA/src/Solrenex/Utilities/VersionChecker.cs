@@ -279,19 +279,19 @@ namespace Solrenex.Utilities {
 
 
             /* Load up interval */
-            int checkInterval = (int)pathKey.GetValue("Freq", (int)7);
+            int checkInterval = (int)pathKey.GetValue("Freq", (int)CheckInterval.Weekly);
 
             // Any stored number is snapped down to the nearest interval, for example 10 becomes
             // Weekly and 0 becomes Daily.
-            if (checkInterval >= 30)
+            if (checkInterval >= (int)CheckInterval.Monthly)
                 checkFrequency = CheckInterval.Monthly;
-            else if (checkInterval >= 7)
+            else if (checkInterval >= (int)CheckInterval.Weekly)
                 checkFrequency = CheckInterval.Weekly;
             else
                 checkFrequency = CheckInterval.Daily;
 
             /* Load up active value */
-            int activeVal = (int)pathKey.GetValue("Active", (int)1);
+            int activeVal = (int)pathKey.GetValue("Active", 1);
             checkForUpdates = (activeVal > 0 ? true : false);
             pathKey.Close();
         }
