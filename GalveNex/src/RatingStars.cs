@@ -157,8 +157,8 @@ namespace GalveNex
 			this.pictureBox1.TabIndex = 0;
 			this.pictureBox1.TabStop = false;
 			this.pictureBox1.Click += new System.EventHandler(this.pictureBox_Click);
-			this.pictureBox1.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox1.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBox1.MouseEnter += new System.EventHandler(this.pictureBox_MouseEnter);
+			this.pictureBox1.MouseLeave += new System.EventHandler(this.pictureBox_MouseLeave);
 			// 
 			// pictureBox2
 			// 
@@ -169,8 +169,8 @@ namespace GalveNex
 			this.pictureBox2.TabIndex = 1;
 			this.pictureBox2.TabStop = false;
 			this.pictureBox2.Click += new System.EventHandler(this.pictureBox_Click);
-			this.pictureBox2.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox2.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBox2.MouseEnter += new System.EventHandler(this.pictureBox_MouseEnter);
+			this.pictureBox2.MouseLeave += new System.EventHandler(this.pictureBox_MouseLeave);
 			// 
 			// pictureBox3
 			// 
@@ -181,8 +181,8 @@ namespace GalveNex
 			this.pictureBox3.TabIndex = 2;
 			this.pictureBox3.TabStop = false;
 			this.pictureBox3.Click += new System.EventHandler(this.pictureBox_Click);
-			this.pictureBox3.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox3.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBox3.MouseEnter += new System.EventHandler(this.pictureBox_MouseEnter);
+			this.pictureBox3.MouseLeave += new System.EventHandler(this.pictureBox_MouseLeave);
 			// 
 			// pictureBox4
 			// 
@@ -193,8 +193,8 @@ namespace GalveNex
 			this.pictureBox4.TabIndex = 3;
 			this.pictureBox4.TabStop = false;
 			this.pictureBox4.Click += new System.EventHandler(this.pictureBox_Click);
-			this.pictureBox4.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox4.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBox4.MouseEnter += new System.EventHandler(this.pictureBox_MouseEnter);
+			this.pictureBox4.MouseLeave += new System.EventHandler(this.pictureBox_MouseLeave);
 			// 
 			// pictureBox5
 			// 
@@ -205,8 +205,8 @@ namespace GalveNex
 			this.pictureBox5.TabIndex = 4;
 			this.pictureBox5.TabStop = false;
 			this.pictureBox5.Click += new System.EventHandler(this.pictureBox_Click);
-			this.pictureBox5.MouseEnter += new System.EventHandler(this.pictureBox1_MouseEnter);
-			this.pictureBox5.MouseLeave += new System.EventHandler(this.pictureBox1_MouseLeave);
+			this.pictureBox5.MouseEnter += new System.EventHandler(this.pictureBox_MouseEnter);
+			this.pictureBox5.MouseLeave += new System.EventHandler(this.pictureBox_MouseLeave);
 			// 
 			// ratingsImageList
 			// 
@@ -264,14 +264,14 @@ namespace GalveNex
 
 		}
 
-		private void pictureBox1_MouseEnter(object sender, EventArgs e)
+		private void pictureBox_MouseEnter(object sender, EventArgs e)
 		{
 			// The stars cover the whole control, so their mouse events are re-raised as the
 			// control's own. Moving between stars gives a leave followed by an enter.
 			this.OnMouseEnter(e);
 		}
 
-		private void pictureBox1_MouseLeave(object sender, EventArgs e)
+		private void pictureBox_MouseLeave(object sender, EventArgs e)
 		{
 			this.OnMouseLeave(e);
 		}

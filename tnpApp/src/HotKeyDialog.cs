@@ -177,7 +177,7 @@ namespace tnpApp
 			cntrlModCheck.Size = new System.Drawing.Size(72, 24);
 			cntrlModCheck.TabIndex = 0;
 			cntrlModCheck.Text = "Control +";
-			cntrlModCheck.CheckedChanged += new System.EventHandler(cntrlModCheck_CheckedChanged);
+			cntrlModCheck.CheckedChanged += new System.EventHandler(modCheck_Changed);
 			// 
 			// shiftModCheck
 			// 
@@ -186,7 +186,7 @@ namespace tnpApp
 			shiftModCheck.Size = new System.Drawing.Size(56, 24);
 			shiftModCheck.TabIndex = 1;
 			shiftModCheck.Text = "Shift +";
-			shiftModCheck.Click += new System.EventHandler(cntrlModCheck_CheckedChanged);
+			shiftModCheck.Click += new System.EventHandler(modCheck_Changed);
 			// 
 			// altModCheck
 			// 
@@ -195,7 +195,7 @@ namespace tnpApp
 			altModCheck.Size = new System.Drawing.Size(48, 24);
 			altModCheck.TabIndex = 2;
 			altModCheck.Text = "Alt +";
-			altModCheck.Click += new System.EventHandler(cntrlModCheck_CheckedChanged);
+			altModCheck.Click += new System.EventHandler(modCheck_Changed);
 			// 
 			// wndModCheck
 			// 
@@ -204,7 +204,7 @@ namespace tnpApp
 			wndModCheck.Size = new System.Drawing.Size(72, 24);
 			wndModCheck.TabIndex = 3;
 			wndModCheck.Text = "Windows";
-			wndModCheck.Click += new System.EventHandler(cntrlModCheck_CheckedChanged);
+			wndModCheck.Click += new System.EventHandler(modCheck_Changed);
 			// 
 			// groupBox1
 			// 
@@ -296,7 +296,7 @@ namespace tnpApp
 		}
 		#endregion
 
-		private void cntrlModCheck_CheckedChanged(object sender, System.EventArgs e)
+		private void modCheck_Changed(object sender, System.EventArgs e)
 		{
 			updateUIBasedOnSelection();
 		}
